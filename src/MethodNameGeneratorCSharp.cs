@@ -1,0 +1,182 @@
+using VisionSDK;
+
+namespace VisionDeviceMirror
+{
+	public class MethodNameGeneratorCSharp : ITypeAdapter
+	{
+        
+		#region ITypeAdapter implementation
+		public string Adapt (VisionPortType type)
+		{
+			switch (type) {
+			case VisionSDK.VisionPortType.kAngleRange:
+				return "AngleRangePortValue";
+			case VisionSDK.VisionPortType.kBlob:
+				return "BlobPortValue";
+			case VisionSDK.VisionPortType.kBlobList:
+				return "BlobListPortValue";
+			case VisionSDK.VisionPortType.kBoolean:
+				return "BooleanPortValue";
+			case VisionSDK.VisionPortType.kBooleanList:
+				return "BooleanListPortValue";
+			case VisionSDK.VisionPortType.kContour:
+				return "ContourPortValue";
+			case VisionSDK.VisionPortType.kContourList:
+				return "ContourListPortValue";
+			case VisionSDK.VisionPortType.kContourModel:
+				return "ContourModelPortValue";
+			case VisionSDK.VisionPortType.kEdgel:
+				return "EdgelPortValue";
+			case VisionSDK.VisionPortType.kEdgelList:
+				return "EdgelListPortValue";
+			case VisionSDK.VisionPortType.kImage:
+				return "ImagePortValue";
+			case VisionSDK.VisionPortType.kInteger:
+				return "IntegerPortValue";
+			case VisionSDK.VisionPortType.kIntegerList:
+				return "IntegerListPortValue";
+			case VisionSDK.VisionPortType.kLineSegment:
+				return "LineSegmentPortValue";
+			case VisionSDK.VisionPortType.kLineSegmentList:
+				return "LineSegmentListPortValue";
+			case VisionSDK.VisionPortType.kMultiResContourModel:
+				return "MultiResContourModelPortValue";
+			case VisionSDK.VisionPortType.kOrigin:
+				return "OriginPortValue";
+			case VisionSDK.VisionPortType.kOriginList:
+				return "OriginListPortValue";
+			case VisionSDK.VisionPortType.kPoint:
+				return "PointPortValue";
+			case VisionSDK.VisionPortType.kPointList:
+				return "PointListPortValue";
+			case VisionSDK.VisionPortType.kPolygon:
+				return "PolygonPortValue";
+			case VisionSDK.VisionPortType.kPolygonList:
+				return "PolygonListPortValue";
+			case VisionSDK.VisionPortType.kRange1D:
+				return "Range1DPortValue";
+			case VisionSDK.VisionPortType.kReal:
+				return "RealPortValue";
+			case VisionSDK.VisionPortType.kRealList:
+				return "RealListPortValue";
+			case VisionSDK.VisionPortType.kRect:
+				return "RectPortValue";
+			case VisionSDK.VisionPortType.kRectList:
+				return "RectListPortValue";
+			case VisionSDK.VisionPortType.kRectRange:
+				return "RectRangePortValue";
+			case VisionSDK.VisionPortType.kRectRangeList:
+				return "RectRangeListPortValue";
+			case VisionSDK.VisionPortType.kSize:
+				return "SizePortValue";
+			case VisionSDK.VisionPortType.kString:
+				return "StringPortValue";
+			case VisionSDK.VisionPortType.kTolerance:
+				return "TolerancePortValue";
+			case VisionSDK.VisionPortType.kToleranceList:
+				return "ToleranceListPortValue";
+			case VisionSDK.VisionPortType.kVector:
+				return "";
+			case VisionSDK.VisionPortType.kUnknownType:
+				return "";
+			case VisionSDK.VisionPortType.kCircle:
+				return "CirclePortValue";
+			case VisionSDK.VisionPortType.kShape:
+				return "ShapePortValue";
+			case VisionSDK.VisionPortType.kCorrelationModel:
+				return "CorrelationModelPortValue";
+			case VisionSDK.VisionPortType.kFontLibrary:
+				return "FontLibraryPortValue";
+			case VisionSDK.VisionPortType.kGreyScaleTemplateModel:
+				return "GreyScaleTemplateModelPortValue";
+			case VisionSDK.VisionPortType.kShapeList:
+				return "ShapeListPortValue";
+			case VisionSDK.VisionPortType.kImageList:
+				return "ImageListPortValue";
+			case VisionSDK.VisionPortType.kWideLineSegment:
+				return "WideLineSegmentPortValue";
+			case VisionSDK.VisionPortType.kWideLineSegmentList:
+				return "WideLineSegmentListPortValue";
+			case VisionSDK.VisionPortType.kWideCircularArc:
+				return "WideCircularArcPortValue";
+			case VisionSDK.VisionPortType.kCircleCorrelationModel:
+				return "CircleCorrelationModelPortValue";
+			case VisionSDK.VisionPortType.kColorImage:
+				return "ImagePortValue";
+			case VisionSDK.VisionPortType.kColor:
+				return "ColorPortValue";
+			case VisionSDK.VisionPortType.kStringList:
+				return "StringListPortValue";
+			case VisionSDK.VisionPortType.kToolStatus:
+				return "ToolStatusPortValue";
+			case VisionSDK.VisionPortType.kFontVerificationLibrary:
+				return "";
+			case VisionSDK.VisionPortType.kMultiResContourModelList:
+				return "MultiResContourModelListPortValue";
+			case VisionSDK.VisionPortType.kColorList:
+				return "ColorListPortValue";
+			case VisionSDK.VisionPortType.kCorrelationModelList:
+				return "CorrelationModelListPortValue";
+			case VisionSDK.VisionPortType.kColorTemplateModel:
+				return "ColorTemplateModelPortValue";
+			case VisionSDK.VisionPortType.kColorImageList:
+				return "ImageListPortValue";
+			case VisionSDK.VisionPortType.kRange1DList:
+				return "Range1DListPortValue";
+			case VisionSDK.VisionPortType.kFontLibraryList:
+				return "FontLibraryListPortValue";
+			case VisionSDK.VisionPortType.kPatternFindModel:
+				return "PatternFindModelPortValue";
+			case VisionSDK.VisionPortType.kPatternFindModelList:
+				return "PatternFindModelListPortValue";
+			case VisionSDK.VisionPortType.kPatternSortModelLibrary:
+				return "PatternSortModelLibraryPortValue";
+			case VisionSDK.VisionPortType.kPoint3D:
+				return "Point3DPortValue";
+			case VisionSDK.VisionPortType.kPointList3D:
+				return "Point3DListPortValue";
+			case VisionSDK.VisionPortType.kPlane:
+				return "PlanePortValue";
+			case VisionSDK.VisionPortType.kPointCloud:
+				return "PointCloudPortValue";
+			case VisionSDK.VisionPortType.kDateAndTime:
+				return "DateAndTimePortValue";
+			case VisionSDK.VisionPortType.kFontData:
+				return "FontDataPortValue";
+			case VisionSDK.VisionPortType.kFontDataList:
+				return "FontDataListPortValue";
+			case VisionSDK.VisionPortType.kPatternSortModel:
+				return "PatternSortModelPortValue";
+			case VisionSDK.VisionPortType.kOCRSet:
+				return "OCRSetPortValue";
+			case VisionSDK.VisionPortType.kOCRSetList:
+				return "OCRSetListPortValue";
+			case VisionSDK.VisionPortType.kOCRFieldDefinition:
+				return "OCRFieldDefinitionPortValue";
+			case VisionSDK.VisionPortType.kOCRFieldDefinitionList:
+				return "OCRFieldDefinitionListPortValue";
+			case VisionSDK.VisionPortType.kOCRVerificationParams:
+				return "OCRVerificationParamsPortValue";
+			case VisionSDK.VisionPortType.kOCRVerificationParamsList:
+				return "OCRVerificationParamsListPortValue";
+			case VisionSDK.VisionPortType.kGenericImage:
+				return "ImagePortValue";
+			case VisionSDK.VisionPortType.kGenericImageList:
+				return "ImageListPortValue";
+			case VisionSDK.VisionPortType.kShapeFindModel:
+				return "PatternModelPortValue";
+			case VisionSDK.VisionPortType.kShapeFindModelList:
+				return "PatternModelListPortValue";
+			case VisionSDK.VisionPortType.kPolylineList:
+				return "PolylineListPortValue";
+			case VisionSDK.VisionPortType.kCalibrationInfo:
+				return "CalibrationInfoPortValue";
+			case VisionSDK.VisionPortType.kCalibrationInfoList:
+				return "CalibrationInfoListPortValue";
+			default:
+				return "";
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,5 @@
+namespace VisionDeviceMirror {
+    public interface IDuplicateNameRenamer {
+        string RenameIfNeeded(string name);
+    }
+}

@@ -1,0 +1,5 @@
+namespace VisionDeviceMirror {
+    public interface IDuplicateNameRenamerFactory {
+        IDuplicateNameRenamer Create();
+    }
+}

@@ -1,0 +1,7 @@
+namespace VisionDeviceMirror {
+    using VisionSDK;
+
+    public interface ITypeAdapter {
+        string Adapt(VisionPortType type);
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using VisionSDK;
+
+namespace VisionDeviceMirror
+{
+    class TypeAdapterCSharp : ITypeAdapter
+    {
+        public string Adapt(VisionPortType type)
+        {
+            switch (type)
+            {
+                case VisionPortType.kAngleRange:
+                    return "VisionAngleRange";
+                case VisionPortType.kBlob:
+                    return "VisionBlob";
+                case VisionPortType.kBlobList:
+                    return "List<VisionBlob>";
+                case VisionPortType.kBoolean:
+                    return "Boolean";
+                case VisionPortType.kBooleanList:
+                    return "List<Boolean>";
+                case VisionPortType.kContour:
+                    return "VisionContour";
+                case VisionPortType.kContourList:
+                    return "List<VisionContour>";
+                case VisionPortType.kContourModel:
+                    return "VisionContourModel";
+                case VisionPortType.kEdgel:
+                    return "VisionEdgel";
+                case VisionPortType.kEdgelList:
+                    return "List<VisionEdgel>";
+                case VisionPortType.kImage:
+                    return "VisionImage";
+                case VisionPortType.kInteger:
+                    return "int";
+                case VisionPortType.kIntegerList:
+                    return "List<int>";
+                case VisionPortType.kLineSegment:
+                    return "VisionLineSegment";
+                case VisionPortType.kLineSegmentList:
+                    return "List<VisionLineSegment>";
+                case VisionPortType.kMultiResContourModel:
+                    return "VisionMultiResContourModel";
+                case VisionPortType.kOrigin:
+                    return "VisionOrigin";
+                case VisionPortType.kOriginList:
+                    return "List<VisionOrigin>";
+                case VisionPortType.kPoint:
+                    return "VisionPoint";
+                case VisionPortType.kPointList:
+                    return "List<VisionPoint>";
+                case VisionPortType.kPolygon:
+                    return "VisionPolygon";
+                case VisionPortType.kPolygonList:
+                    return "List<VisionPolygon>";
+                case VisionPortType.kRange1D:
+                    return "VisionRange1D";
+                case VisionPortType.kReal:
+                    return "Double";
+                case VisionPortType.kRealList:
+                    return "List<Double>";
+                case VisionPortType.kRect:
+                    return "VisionRect";
+                case VisionPortType.kRectList:
+                    return "List<VisionRect>";
+                case VisionPortType.kRectRange:
+                    return "VisionRectRange";
+                case VisionPortType.kRectRangeList:
+                    return "List<VisionRectRange>";
+                case VisionPortType.kSize:
+                    return "VisionSize";
+                case VisionPortType.kString:
+                    return "String";
+                case VisionPortType.kTolerance:
+                    return "VisionTolerance";
+                case VisionPortType.kToleranceList:
+                    return "List<VisionTolerance>";
+                case VisionPortType.kVector:
+                    return "";
+                case VisionPortType.kUnknownType:
+                    return "";
+                case VisionPortType.kCircle:
+                    return "VisionCircle";
+                case VisionPortType.kShape:
+                    return "VisionShape";
+                case VisionPortType.kCorrelationModel:
+                    return "VisionCorrelationModel";
+                case VisionPortType.kFontLibrary:
+                    return "VisionFontLibrary";
+                case VisionPortType.kGreyScaleTemplateModel:
+                    return "VisionGreyScaleTemplateModel";
+                case VisionPortType.kShapeList:
+                    return "List<VisionShape>";
+                case VisionPortType.kImageList:
+                    return "List<VisionImage>";
+                case VisionPortType.kWideLineSegment:
+                    return "VisionWideLineSegment";
+                case VisionPortType.kWideLineSegmentList:
+                    return "List<VisionWideLineSegment>";
+                case VisionPortType.kWideCircularArc:
+                    return "VisionWideCircularArc";
+                case VisionPortType.kCircleCorrelationModel:
+                    return "VisionCircleCorrelationModel";
+                case VisionPortType.kColorImage:
+                    return "VisionImage"; 
+                case VisionPortType.kColor:
+                    return "VisionColor";
+                case VisionPortType.kStringList:
+                    return "List<String>";
+                case VisionPortType.kToolStatus:
+                    return "VisionToolStatus";
+                case VisionPortType.kFontVerificationLibrary:
+                    return "";
+                case VisionPortType.kMultiResContourModelList:
+                    return "List<VisionMultiResContourModel>";
+                case VisionPortType.kColorList:
+                    return "List<VisionColor>";
+                case VisionPortType.kCorrelationModelList:
+                    return "List<VisionCorrelationModel>";
+                case VisionPortType.kColorTemplateModel:
+                    return "VisionColorTemplateModel";
+                case VisionPortType.kColorImageList:
+                    return "List<VisionImage>";
+                case VisionPortType.kRange1DList:
+                    return "List<VisionRange1D>";
+                case VisionPortType.kFontLibraryList: 
+                    return "";
+                case VisionPortType.kPatternFindModel:
+                    return "VisionPatternFindModel";
+                case VisionPortType.kPatternFindModelList:
+                    return "List<VisionPatternFindModel>";
+                case VisionPortType.kPatternSortModelLibrary:
+                    return "VisionPatternSortModelLibrary";
+                case VisionPortType.kPoint3D :
+                    return "VisionPoint3D";
+                case VisionPortType.kPointList3D:
+                    return "List<VisionPoint3D>";
+                case VisionPortType.kPlane :
+                    return "VisionPlane";
+                case VisionPortType.kPointCloud:
+                    return "VisionPointCloud";
+                case VisionPortType.kDateAndTime:
+                    return "DateTime";
+                case VisionPortType.kFontData:
+                    return "VisionFontData";
+                case VisionPortType.kFontDataList:
+                    return "List<VisionFontData>";
+                case VisionPortType.kPatternSortModel:
+                    return "VisionPatternSortModel";
+                case VisionPortType.kOCRSet:
+                    return "VisionOCRSet";
+                case VisionPortType.kOCRSetList:
+                    return "VisionOCRSetList";
+                case VisionPortType.kOCRFieldDefinition:
+                    return "VisionOCRFieldDefinition";
+                case VisionPortType.kOCRFieldDefinitionList:
+                    return "VisionOCRFieldDefinitionList";
+                case VisionPortType.kOCRVerificationParams:
+                    return "VisionOCRVerificationParams";
+                case VisionPortType.kOCRVerificationParamsList:
+                    return "List<VisionOCRVerificationParams>";
+                case VisionPortType.kGenericImage:
+                    return "VisionImage";
+                case VisionPortType.kGenericImageList:
+                    return "List<VisionImage>";
+                case VisionPortType.kShapeFindModel:
+                    return "VisionPatternModel";
+                case VisionPortType.kShapeFindModelList:
+                    return "VisionPatternModelList";
+                case VisionPortType.kPolylineList:
+                    return "VisionPolylineList";
+                case VisionPortType.kCalibrationInfo:
+                    return "VisionCalibration";
+                case VisionPortType.kCalibrationInfoList:
+                    return "VisionCalibrationList";
+                default:
+                    return "";
+            }
+        }
+    }
+}
