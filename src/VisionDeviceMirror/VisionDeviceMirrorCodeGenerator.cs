@@ -562,8 +562,10 @@ namespace VisionDeviceMirror
             }
             if (toolType == "CalibrationTool")
             {
+                this.CreateSyncAndAsyncMethods("CallCalibrate", "CallCalibrateOnTool", new Dictionary<string, string> { }, "void", portPath);
                 this.CreateSyncAndAsyncMethods("CallSaveCalibration", "CallSaveCalibrationOnTool", new Dictionary<string, string> { }, "void", portPath);
                 this.CreateSyncAndAsyncMethods("CallLoadCalibration", "CallLoadCalibrationOnTool", new Dictionary<string, string> { }, "void", portPath);
+                this.CreateSyncAndAsyncMethods("CallFindCalibrationPoints", "CallFindCalibrationPointsOnTool", new Dictionary<string, string> { }, "void", portPath);
             }
             if (toolType == "PatternSortingTool1")
             {
