@@ -9,7 +9,7 @@ namespace VisionDeviceMirror
 		private Accessibility(string value, Accessibility accessibility = null)
 		{
 			Value = value;
-			if (accessibility != null) { Value += accessibility.Value; }
+			if (accessibility != null) { Value += " " + accessibility.Value; }
 		}
 
 		public static Accessibility Static
@@ -81,7 +81,7 @@ namespace VisionDeviceMirror
 			return new Accessibility(value, accessibility);
 		}
 
-		public String ToString()
+		public override String ToString()
 		{
 			return Value;
 		}

@@ -74,6 +74,7 @@ namespace VisionDeviceMirror.Tests
             }
             Assert.Contains("public OperationResult<int> GetGain_Sync()", code);
             Assert.Contains("public OperationResult SetGain_Sync(int newValue)\n\t\t\t\t{\n\t\t\t\t\treturn _device.SetIntegerPortValue_Sync(VisionPort.CreateFromPath(\"Settings.Camera.Gain\"), newValue);", code);
+            Assert.Contains("public OperationResult SaveToFileName_Sync(int saveMode, VisionFile file)", code);
         }
 
         [Fact]
@@ -121,7 +122,7 @@ namespace VisionDeviceMirror.Tests
             using (var device = new Device(0)) { Run("-p=" + device.Port + " --interface", out folder); }
             var code = Generated(folder);
             var lastClass = code.LastIndexOf("public class ");
-            foreach (var tool in new[] { "_Calibrate : ICalibrationTool", "_ReadCode : IOcrTool3", "_ReadCode_1 : IOcrTool3" })
+            foreach (var tool in new[] { "_Calibrate : ICalibrationTool", "_ReadCode : IOcrTool3", "_ReadCode_1 : IOcrTool3", "_FindLabel : IShapeFindTool", "_SortLabels : IPatternSortingTool1" })
             {
                 var interfaceName = tool.Substring(tool.IndexOf(": ") + 2);
                 var header = "public interface " + interfaceName + "\n";
@@ -131,10 +132,11 @@ namespace VisionDeviceMirror.Tests
                     .Where(line => line.EndsWith(";") || line.EndsWith("{ get; }")).ToList();
                 Assert.NotEmpty(members);
                 var toolClass = RuleTests.Section(code, "public class " + tool + "\n");
-                foreach (var member in members)
-                {
-                    Assert.Contains("public " + (member.EndsWith(";") ? member.TrimEnd(';') : member.Replace(" get; }", "")), toolClass);
-                }
+                // each member of the tool class, and no other, stands in its interface
+                var classMembers = toolClass.Split('\n').Select(line => line.Trim())
+                    .Where(line => line.StartsWith("public ") && !line.StartsWith("public _") && !line.StartsWith("public class "))
+                    .Select(line => line.Substring("public ".Length) + (line.EndsWith(" {") ? " get; }" : ";")).ToList();
+                Assert.Equal(members, classMembers);
             }
             Assert.Contains("public class _Branch\n", code);
             Assert.DoesNotContain("IBranchTool", code);

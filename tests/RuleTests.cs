@@ -71,9 +71,34 @@ namespace VisionDeviceMirror.Tests
             Assert.DoesNotContain("GetStamp", code);
             Assert.DoesNotContain("SetStamp", code);
             Assert.DoesNotContain("GetClock", code);
+            // kShapeFindModelList in-port: getter only, as kShapeFindModel
+            Assert.Contains("public OperationResult<VisionPatternModelList> GetModels_Sync()", code);
+            Assert.DoesNotContain("SetModels", code);
+            // kOCRTrainingSet has no adapted type: path property only
+            Assert.Contains("public VisionPortPath TrainingSetPort {", code);
+            Assert.DoesNotContain("TrainingSet_Sync", code);
+            Assert.DoesNotContain("OperationResult<>", code);
             // kReal: Double through RealPortValue
             Assert.Contains("public OperationResult<Double> GetExposureTime_Sync()\n\t\t\t\t{\n\t\t\t\t\treturn _device.GetRealPortValue_Sync(", code);
             Assert.Contains("public void SetExposureTime(Double newValue, Action<OperationResult> completionHandler)\n\t\t\t\t{\n\t\t\t\t\t_device.SetRealPortValue(", code);
+        }
+
+        [Fact]
+        public void EachGenerationFollowsItsOwnDescriptionAndInstanceName()
+        {
+            var generator = new VisionDeviceMirrorCodeGenerator(new CodeNameFormatterCSharp(), new CodeGeneratorCSharp(),
+                new TypeAdapterCSharp(), new DuplicateNameRenamerWithNumberPostfixFactory());
+            generator.VisionDeviceInstanceName = "Camera";
+            var first = generator.GenerateCode(Sample(), true);
+            Assert.Contains("public interface IOcrTool3\n", first);
+            var description = Sample();
+            var program = (description["visionPrograms"] as object[])[0] as Dictionary<string, object>;
+            ((program["tasks"] as object[])[0] as Dictionary<string, object>)["tools"] = new object[0];
+            var code = generator.GenerateCode(description, true);
+            Assert.DoesNotContain("public interface ", code);
+            Assert.Contains("\tCamera.SetupConnection(", code);
+            Assert.DoesNotContain("\tDevice.", code);
+            Assert.Equal(first, generator.GenerateCode(Sample(), true));
         }
 
         [Fact]
@@ -132,6 +157,10 @@ namespace VisionDeviceMirror.Tests
             Assert.Equal("", generator.GetCode());
             generator.WriteIndentedLine("z();");
             Assert.Equal("z();\n", generator.GetCode());
+
+            generator.CreateInterface(Accessibility.Custom("public", Accessibility.Static), "I");
+            Assert.Equal("z();\npublic static interface I\n{\n", generator.GetCode());
+            Assert.Equal("protected", "" + Accessibility.Protected);
         }
     }
 }

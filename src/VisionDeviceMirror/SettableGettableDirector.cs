@@ -173,7 +173,7 @@ namespace VisionDeviceMirror
                 case VisionPortType.kCalibrationInfoList:
                     return true;
                 default:
-                    return true;
+                    return false;
             }
         }
 
@@ -337,6 +337,8 @@ namespace VisionDeviceMirror
                     return true;
                 case VisionPortType.kShapeFindModel:
                     return false;
+                case VisionPortType.kShapeFindModelList:
+                    return false;
                 case VisionPortType.kPolylineList:
                     return true;
                 case VisionPortType.kCalibrationInfo:
@@ -344,7 +346,7 @@ namespace VisionDeviceMirror
                 case VisionPortType.kCalibrationInfoList:
                     return true;
                 default:
-                    return true;
+                    return false;
             }
         }
     }

@@ -77,6 +77,9 @@ namespace VisionDeviceMirror
         public string GenerateCode(Dictionary<string, object> visionDeviceStructure, bool generateToolInterfaces = false)
         {
             CodeGenerator.Clear();
+            AddedToolTypes.Clear();
+            ToolTypeInPorts.Clear();
+            ToolTypeOutPorts.Clear();
 
             this.GenerateToolInterfaces = generateToolInterfaces;
 
@@ -144,7 +147,7 @@ namespace VisionDeviceMirror
                 {"port = " + Convert.ToString(port), "int" },
                 {"timeout = 5000", "int" }
             }, "");
-            CodeGenerator.WriteIndentedLine("Device.SetupConnection(VisionDeviceConnectionDetails.CreateForNetworkConnection(ip, port, timeout));");
+            CodeGenerator.WriteIndentedLine(this.VisionDeviceInstanceName + ".SetupConnection(VisionDeviceConnectionDetails.CreateForNetworkConnection(ip, port, timeout));");
             CodeGenerator.CloseMethod();
             CodeGenerator.NewLine(1);
             CodeGenerator.CreateMethod(Accessibility.Public, formattedClassName,
@@ -159,7 +162,7 @@ namespace VisionDeviceMirror
                     {"port = " + Convert.ToString(port), "int" },
                     {"timeout = 5000", "int" }
                 }, "void");
-            CodeGenerator.WriteIndentedLine("Device.SetupConnection(VisionDeviceConnectionDetails.CreateForNetworkConnection(ip, port, timeout));");
+            CodeGenerator.WriteIndentedLine(this.VisionDeviceInstanceName + ".SetupConnection(VisionDeviceConnectionDetails.CreateForNetworkConnection(ip, port, timeout));");
             CodeGenerator.CloseMethod();
             CodeGenerator.NewLine(1);
             CreateVisionDeviceMirrorMethods();
@@ -362,6 +365,18 @@ namespace VisionDeviceMirror
                 CreateSyncAndAsyncMethodInterfaces("CallLoadCalibration", "CallLoadCalibrationOnTool", new Dictionary<string, string>(),"void");
                 CreateSyncAndAsyncMethodInterfaces("CallFindCalibrationPoints", "CallFindCalibrationPointsOnTool", new Dictionary<string, string>(),"void");
             }            
+            if (toolType == "PatternSortingTool1")
+            {
+                CreateSyncAndAsyncMethodInterfaces("CallLoadDataSynch", "CallLoadDataSynchOnTool", new Dictionary<string, string>(),"void");
+                CreateSyncAndAsyncMethodInterfaces("CallRetrainSynch", "CallRetrainSynchOnTool", new Dictionary<string, string>(),"void");
+            }
+            if (toolType == "ShapeFindTool")
+            {
+                CreateSyncAndAsyncMethodInterfaces("CallPushToTrainingImagePort", "CallPushToTrainingImagePortOnTool", new Dictionary<string, string>(),"void");
+                CreateSyncAndAsyncMethodInterfaces("CallSaveReferenceImage", "CallSaveReferenceImageOnTool", new Dictionary<string, string>(),"void");
+                CreateSyncAndAsyncMethodInterfaces("CallRestoreModelParameters", "CallRestoreModelParametersOnTool", new Dictionary<string, string>(),"void");
+                CreateSyncAndAsyncMethodInterfaces("CallRetrainFromContours", "CallRetrainFromContoursOnTool", new Dictionary<string, string>(),"void");
+            }
             CreateSyncAndAsyncMethodInterfaces("GetAllPorts", "GetAllPorts", new Dictionary<string, string>(), "List<VisionPort>");
         }
 
@@ -520,7 +535,7 @@ namespace VisionDeviceMirror
             var visionFile = "VisionFile.CreateAbsolutePath(\"" + fileName + "\")";
             this.CreateSyncAndAsyncMethods("Load", "LoadFile", new Dictionary<string, string> {  }, "void", visionFile);
             this.CreateSyncAndAsyncMethods("Save", "SaveProgram", new Dictionary<string, string> { { "saveMode", "int" } }, "void", visionPort);
-            this.CreateSyncAndAsyncMethods("SaveToFileNameName", "SaveProgramToFileName", new Dictionary<string, string> { { "saveMode", "int" }, { "file", "VisionFile" } }, "void", visionPort);
+            this.CreateSyncAndAsyncMethods("SaveToFileName", "SaveProgramToFileName", new Dictionary<string, string> { { "saveMode", "int" }, { "file", "VisionFile" } }, "void", visionPort);
             this.CreateSyncAndAsyncMethods("Unload", "UnloadProgram", new Dictionary<string, string> { }, "void", "\"" + path +"\"");
             this.CreateSyncAndAsyncMethods("GetAllPorts", "GetAllTasksPorts", new Dictionary<string, string> { }, "List<VisionPort>", visionPort);
         }
