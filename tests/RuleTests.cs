@@ -24,11 +24,21 @@ namespace VisionDeviceMirror.Tests
             return new JavaScriptSerializer().DeserializeObject(File.ReadAllText(JobTests.Sample)) as Dictionary<string, object>;
         }
 
+        static Dictionary<string, object> FirstTask(Dictionary<string, object> description)
+        {
+            var program = (description["visionPrograms"] as object[])[0] as Dictionary<string, object>;
+            return (program["tasks"] as object[])[0] as Dictionary<string, object>;
+        }
+
+        static VisionDeviceMirrorCodeGenerator Generator()
+        {
+            return new VisionDeviceMirrorCodeGenerator(new CodeNameFormatterCSharp(), new CodeGeneratorCSharp(),
+                new TypeAdapterCSharp(), new DuplicateNameRenamerWithNumberPostfixFactory());
+        }
+
         static string Generate(Dictionary<string, object> description)
         {
-            var generator = new VisionDeviceMirrorCodeGenerator(new CodeNameFormatterCSharp(), new CodeGeneratorCSharp(),
-                new TypeAdapterCSharp(), new DuplicateNameRenamerWithNumberPostfixFactory());
-            return generator.GenerateCode(description);
+            return Generator().GenerateCode(description);
         }
 
         [Fact]
@@ -86,14 +96,12 @@ namespace VisionDeviceMirror.Tests
         [Fact]
         public void EachGenerationFollowsItsOwnDescriptionAndInstanceName()
         {
-            var generator = new VisionDeviceMirrorCodeGenerator(new CodeNameFormatterCSharp(), new CodeGeneratorCSharp(),
-                new TypeAdapterCSharp(), new DuplicateNameRenamerWithNumberPostfixFactory());
+            var generator = Generator();
             generator.VisionDeviceInstanceName = "Camera";
             var first = generator.GenerateCode(Sample(), true);
             Assert.Contains("public interface IOcrTool3\n", first);
             var description = Sample();
-            var program = (description["visionPrograms"] as object[])[0] as Dictionary<string, object>;
-            ((program["tasks"] as object[])[0] as Dictionary<string, object>)["tools"] = new object[0];
+            FirstTask(description)["tools"] = new object[0];
             var code = generator.GenerateCode(description, true);
             Assert.DoesNotContain("public interface ", code);
             Assert.Contains("\tCamera.SetupConnection(", code);
@@ -119,8 +127,7 @@ namespace VisionDeviceMirror.Tests
             {
                 tools.Add(new Dictionary<string, object> { { "name", toolType }, { "portPath", "P.T." + toolType }, { "toolType", toolType }, { "inPorts", new object[0] }, { "outPorts", new object[0] } });
             }
-            var program = (description["visionPrograms"] as object[])[0] as Dictionary<string, object>;
-            ((program["tasks"] as object[])[0] as Dictionary<string, object>)["tools"] = tools.ToArray();
+            FirstTask(description)["tools"] = tools.ToArray();
             var code = Generate(description);
             foreach (var toolType in calls.Keys)
             {
