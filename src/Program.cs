@@ -23,10 +23,10 @@ namespace VisionDeviceMirror
 
 			ICodeGenerator codeGenerator = new CodeGeneratorCSharp();
 			ICodeNameFormatter formatter = new CodeNameFormatterCSharp();
-			ITypeAdapter methodNameAdapter = new TypeAdapterCSharp();
-			IDuplicateNameRenamerFactory duplicatedNameFactory = new DuplicateNameRenamerWithNumberPostfixFactory();
+			ITypeAdapter typeAdapter = new TypeAdapterCSharp();
+			IDuplicateNameRenamerFactory duplicateNameRenamerFactory = new DuplicateNameRenamerWithNumberPostfixFactory();
             
-			VisionDeviceMirrorCodeGenerator generator = new VisionDeviceMirrorCodeGenerator (formatter, codeGenerator, methodNameAdapter, duplicatedNameFactory);
+			VisionDeviceMirrorCodeGenerator generator = new VisionDeviceMirrorCodeGenerator (formatter, codeGenerator, typeAdapter, duplicateNameRenamerFactory);
 			if (args.Count() < 0)
 			{
 				PrintUsage();
@@ -62,8 +62,8 @@ namespace VisionDeviceMirror
 			}
 
 			PrintMessage("Reading content of Vision Device @ " + ipAddress + ":" + port);
-			String device = "http://" + ipAddress + ":" + port + "/content";
-			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(device);
+			String contentUrl = "http://" + ipAddress + ":" + port + "/content";
+			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(contentUrl);
 			HttpWebResponse response = (HttpWebResponse)req.GetResponse();
 			Stream stream = response.GetResponseStream();
 			StreamReader reader = new StreamReader(stream);
