@@ -146,11 +146,11 @@ namespace VisionDeviceMirror
 		public void CreateMethod (Accessibility accessibility, String name, Dictionary<String, String> parameters, String returnType)
 		{
 			WriteIndented (accessibility.ToString () + " " + returnType + " " + name + "(");
-			bool delimit = true;
-			foreach (var method in parameters) {
-				if (!delimit) { this.Write (", "); }
-				Write (method.Value + " " + method.Key);
-				delimit = false;
+			bool isFirst = true;
+			foreach (var parameter in parameters) {
+				if (!isFirst) { this.Write (", "); }
+				Write (parameter.Value + " " + parameter.Key);
+				isFirst = false;
 			}
 			WriteLine (")");
 			WriteIndentedLine ("{");
@@ -206,11 +206,11 @@ namespace VisionDeviceMirror
 		public void CreateMethodInterface (String name, Dictionary<String, String> parameters, String returnType)
 		{
 			WriteIndented (returnType + " " + name + "(");
-			bool delimit = true;
-			foreach (var method in parameters) {
-				if (!delimit) { this.Write (", "); }
-				Write (method.Value + " " + method.Key);
-				delimit = false;
+			bool isFirst = true;
+			foreach (var parameter in parameters) {
+				if (!isFirst) { this.Write (", "); }
+				Write (parameter.Value + " " + parameter.Key);
+				isFirst = false;
 			}
 			WriteLine (");");
 		}
