@@ -130,7 +130,6 @@ namespace VisionDeviceMirror
 
         private void CreateVisionDeviceMirror(Dictionary<string, object> visionDeviceStructure)
         {
-            var name = GetObjectForKeys(visionDeviceStructure, "info", "name");            
             var ip = GetObjectForKeys(visionDeviceStructure, "info", "ip");
             var port = GetObjectForKeys(visionDeviceStructure, "info", "sdkPort");
 
@@ -251,9 +250,9 @@ namespace VisionDeviceMirror
             CodeGenerator.NewLine(1);
         }        
 
-        private void CreatePortsMethods(List<Dictionary<string, object>> dict, bool generateSetters, IDuplicateNameRenamer duplicateNameRenamer)
+        private void CreatePortsMethods(List<Dictionary<string, object>> ports, bool generateSetters, IDuplicateNameRenamer duplicateNameRenamer)
         {
-            dict.ForEach(port =>
+            ports.ForEach(port =>
             {
                 var portName = CodeNameFormatter.MethodNameFrom(GetObjectForKeys(port, "portName").ToString());
                 var portPath = GetObjectForKeys(port, "portPath").ToString();
@@ -272,8 +271,8 @@ namespace VisionDeviceMirror
                     CodeGenerator.CloseMethod();
                     CodeGenerator.NewLine(1);
 
-                    var getManyMethodName = duplicateNameRenamer.RenameIfNeeded("Get" + portName);
-                    CodeGenerator.CreateMethod(Accessibility.Public, getManyMethodName, new Dictionary<string, string> { { "completionHandler", "Action<" + resultTypeWithValueType + ">" }}, "void");
+                    var getAsyncMethodName = duplicateNameRenamer.RenameIfNeeded("Get" + portName);
+                    CodeGenerator.CreateMethod(Accessibility.Public, getAsyncMethodName, new Dictionary<string, string> { { "completionHandler", "Action<" + resultTypeWithValueType + ">" }}, "void");
                     CodeGenerator.WriteIndentedLine("_device.Get" + methodName + "(VisionPort.CreateFromPath(\"" + portPath + "\"), completionHandler);");
                     CodeGenerator.CloseMethod();
                     CodeGenerator.NewLine(1);
@@ -286,8 +285,8 @@ namespace VisionDeviceMirror
                     CodeGenerator.CloseMethod();
                     CodeGenerator.NewLine(1);
 
-                    var setManyMethodName = duplicateNameRenamer.RenameIfNeeded("Set" + portName);
-                    CodeGenerator.CreateMethod(Accessibility.Public, setManyMethodName, new Dictionary<string, string> { {"newValue", adaptedTypeName }, { "completionHandler", "Action<" + resultType + ">" }}, "void");
+                    var setAsyncMethodName = duplicateNameRenamer.RenameIfNeeded("Set" + portName);
+                    CodeGenerator.CreateMethod(Accessibility.Public, setAsyncMethodName, new Dictionary<string, string> { {"newValue", adaptedTypeName }, { "completionHandler", "Action<" + resultType + ">" }}, "void");
                     CodeGenerator.WriteIndentedLine("_device.Set" + methodName + "(VisionPort.CreateFromPath(\"" + portPath + "\"), newValue, completionHandler);");
                     CodeGenerator.CloseMethod();
                     CodeGenerator.NewLine(1);
@@ -389,14 +388,14 @@ namespace VisionDeviceMirror
 
         private void CreateAsyncMethodInterfaces(string methodName, string internalMethodName, Dictionary<string, string> parameters, string returnType)
         {
-            var returnTypeIsVoid = false;
+            var returnTypeIsNotVoid = false;
             if (returnType != "void")
             {
-                returnTypeIsVoid = true;
+                returnTypeIsNotVoid = true;
             }
 
             string callbackParameterType = "Action<OperationResult>";
-            if (returnTypeIsVoid)
+            if (returnTypeIsNotVoid)
             {
                 callbackParameterType = "Action<OperationResult<" + returnType + ">>";
             }
@@ -407,14 +406,14 @@ namespace VisionDeviceMirror
 
         private void CreateSyncMethodInterfaces(string methodName, string internalMethodName, Dictionary<string, string> parameters, string returnType)
         {
-            var returnTypeIsVoid = false;
+            var returnTypeIsNotVoid = false;
             if (returnType != "void")
             {
-                returnTypeIsVoid = true;
+                returnTypeIsNotVoid = true;
             }
 
             string returnTypeDefinition = "OperationResult";
-            if (returnTypeIsVoid)
+            if (returnTypeIsNotVoid)
             {
                 returnTypeDefinition = "OperationResult<" + returnType + ">";
             }
@@ -428,9 +427,9 @@ namespace VisionDeviceMirror
             CodeGenerator.CreateComputedPropertyInterface(propertyName, "VisionPortPath");
         }
 
-        private void CreatePortsMethodInterfaces(List<Dictionary<string, object>> dict, bool generateSetters, IDuplicateNameRenamer duplicateNameRenamer)
+        private void CreatePortsMethodInterfaces(List<Dictionary<string, object>> ports, bool generateSetters, IDuplicateNameRenamer duplicateNameRenamer)
         {
-            dict.ForEach(port =>
+            ports.ForEach(port =>
             {
                 var portName = CodeNameFormatter.MethodNameFrom(GetObjectForKeys(port, "portName").ToString());
                 var portPath = GetObjectForKeys(port, "portPath").ToString();
@@ -446,16 +445,16 @@ namespace VisionDeviceMirror
                     var getMethodName = duplicateNameRenamer.RenameIfNeeded("Get" + portName + "_Sync");
                     CodeGenerator.CreateMethodInterface(getMethodName, new Dictionary<string, string> { }, resultTypeWithValueType);
 
-                    var getManyMethodName = duplicateNameRenamer.RenameIfNeeded("Get" + portName);
-                    CodeGenerator.CreateMethodInterface(getManyMethodName, new Dictionary<string, string> { { "completionHandler", "Action<" + resultTypeWithValueType + ">" } }, "void");
+                    var getAsyncMethodName = duplicateNameRenamer.RenameIfNeeded("Get" + portName);
+                    CodeGenerator.CreateMethodInterface(getAsyncMethodName, new Dictionary<string, string> { { "completionHandler", "Action<" + resultTypeWithValueType + ">" } }, "void");
                 }
                 if (generateSetters && SettableGettableDirector.IsSettable(portType))
                 {
                     var setMethodName = duplicateNameRenamer.RenameIfNeeded("Set" + portName + "_Sync");
                     CodeGenerator.CreateMethodInterface(setMethodName, new Dictionary<string, string> { { "newValue", adaptedTypeName } }, resultType);
                     
-                    var setManyMethodName = duplicateNameRenamer.RenameIfNeeded("Set" + portName);
-                    CodeGenerator.CreateMethodInterface(setManyMethodName, new Dictionary<string, string> { { "newValue", adaptedTypeName }, { "completionHandler", "Action<" + resultType + ">" } }, "void");
+                    var setAsyncMethodName = duplicateNameRenamer.RenameIfNeeded("Set" + portName);
+                    CodeGenerator.CreateMethodInterface(setAsyncMethodName, new Dictionary<string, string> { { "newValue", adaptedTypeName }, { "completionHandler", "Action<" + resultType + ">" } }, "void");
                 }
                 CodeGenerator.NewLine(1);
             });
@@ -605,14 +604,14 @@ namespace VisionDeviceMirror
 
         private void CreateAsyncMethod(string methodName, string internalMethodName, Dictionary<string, string> parameters, string returnType, string portPath) 
         {
-            var returnTypeIsVoid = false;
+            var returnTypeIsNotVoid = false;
             if (returnType != "void")
             {
-                returnTypeIsVoid = true;
+                returnTypeIsNotVoid = true;
             }
 
             string callbackParameterType = "Action<OperationResult>";
-            if (returnTypeIsVoid)
+            if (returnTypeIsNotVoid)
             {
                 callbackParameterType = "Action<OperationResult<" + returnType + ">>";
             }
@@ -634,7 +633,7 @@ namespace VisionDeviceMirror
             }
             foreach (var parameter in parameters)
             {                
-                if (isFirst != true)
+                if (!isFirst)
                 {
                     CodeGenerator.WriteWithoutIndentation(", ");
                 }
@@ -648,14 +647,14 @@ namespace VisionDeviceMirror
 
         private void CreateSyncMethod(string methodName, string internalMethodName, Dictionary<string, string> parameters, string returnType, string portPath)
         {
-            var returnTypeIsVoid = false;
+            var returnTypeIsNotVoid = false;
             if (returnType != "void")
             {
-                returnTypeIsVoid = true;
+                returnTypeIsNotVoid = true;
             }
 
             string returnTypeDefinition = "OperationResult";
-            if (returnTypeIsVoid)
+            if (returnTypeIsNotVoid)
             {
                 returnTypeDefinition = "OperationResult<" + returnType + ">";
             }
@@ -676,7 +675,7 @@ namespace VisionDeviceMirror
             }
             foreach (var parameter in parameters)
             {                
-                if (isFirst != true)
+                if (!isFirst)
                 {
                     CodeGenerator.WriteWithoutIndentation(", ");
                 }
