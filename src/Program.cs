@@ -72,8 +72,8 @@ namespace VisionDeviceMirror
 				JSONContent = reader.ReadToEnd();
 			}
 			catch (Exception e)
-			{ // not important, graceful recovery
-				PrintMessage("Error during Reading Content: " + e.Message);
+			{ // a cut-off content can't be analyzed: stop with the error
+				PrintError("Error during Reading Content: " + e.Message);
 			}
 
             
@@ -97,7 +97,7 @@ namespace VisionDeviceMirror
 		private static void PrintUsage ()
 		{
 			Console.WriteLine ("");
-			Console.WriteLine ("Usage: VisionDeviceMirror.exe [-i|--ip=<Vision Device Ip Address>] [-p|--port=<Vision Device Impact Port>] [-o|--out=<Output File Path>] [-v|--verbose]");
+			Console.WriteLine ("Usage: VisionDeviceMirror.exe [-i|--ip=<Vision Device Ip Address>] [-p|--port=<Vision Device Impact Port>] [-o|--out=<Output File Path>] [-n|--name=<Mirror Class Name>] [-i|--interface] [-v|--verbose]");
 			Console.WriteLine ("");
 			Console.WriteLine ("Example: VisionDeviceMirror.exe -v --ip=127.0.0.1 --port=10010 --out=OutputFile.cs");
 			Console.WriteLine ("");

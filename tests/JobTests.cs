@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace VisionDeviceMirror.Tests
@@ -89,6 +93,24 @@ namespace VisionDeviceMirror.Tests
                 // the stand-in binds 127.0.0.1 only: another loopback address is refused
                 Run("--ip=127.0.0.2 --port=" + device.Port, out folder, false);
             }
+            Assert.False(File.Exists(Path.Combine(folder, "VisionDeviceMirror_GeneratedCode.cs")));
+            // a device whose content breaks off: the error is shown and no file is written
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var cutDevice = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    stream.Read(new byte[4096], 0, 4096);
+                    var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n5\r\n{\"nam\r\nzz\r\n");
+                    stream.Write(reply, 0, reply.Length);
+                }
+            });
+            var output = Run("-p=" + ((IPEndPoint)listener.LocalEndpoint).Port, out folder, false);
+            cutDevice.Wait();
+            listener.Stop();
+            Assert.Contains("Error during Reading Content: ", output);
             Assert.False(File.Exists(Path.Combine(folder, "VisionDeviceMirror_GeneratedCode.cs")));
         }
 
